@@ -497,6 +497,7 @@ public class MainUI : MonoBehaviour {
 		back.SetActive(false);
 		closeRedPacket();
 		Panel[0].SetActive(false);
+		Panel[4].SetActive(false);
 		ShowStar(10);
 		slider.GetComponent<Scrollbar>().value = 0.5f;
 		ChangeSliderTex(10);
@@ -505,6 +506,7 @@ public class MainUI : MonoBehaviour {
 		character_img.SetNativeSize();
 	}
 	public void closeRedPacket(){
+		Panel[2].SetActive(false);
 	}
 
 	public void WhenUIHongShou() {
