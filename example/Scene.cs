@@ -64,7 +64,7 @@ public static class Scene
         GameObject gameUI = Inactive("GameUI");
         Transform ui = gameUI.transform;
         GameObject character = Add(ui, "Panel_Main/charecter", 0, 400);
-        character.AddComponent<Image>();
+        character.AddComponent<Image>().sprite = g.sprites[2];
         character.AddComponent<Animator>();
         Target(ui, "Panel_Main/Staging", -200);
         PowerUp(ui, "Panel_Main/Delete", 200, -300);
