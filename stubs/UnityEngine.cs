@@ -195,8 +195,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetParent(Transform parent) => this.parent = parent;
-
         public Vector3 position
         {
             get => parent is null ? localPosition : parent.position + localPosition;
@@ -265,7 +263,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public static class Mathf
