@@ -31,7 +31,7 @@ public static class Scene
         {
             Level(game.transform, "level1", "g1/a1:A3", "g1/d1:D2", "g1/c1_a1:A1", "g1/k1-ub:D1", "g1/s1_c1-lb:D2", "g1/t1_a1~zd:A1",
                 "g2/m1:M", "g2/x1:X", "g2/n1:N", "g2/r1:R"),
-            Level(game.transform, "level2", "g3/p1:A2", "g3/h1-uy:A1", "g3/j1-ly:D2", "g3/q1_p1~zc:D1"),
+            Level(game.transform, "level2", "g3/p1:A2", "g3/h1-uy:A1", "g4/j1-ly:D2", "g3/q1_p1~zc:D1", "g3/w1-uy:A1", "g4/e1-ly:D1"),
         };
         game.SetActive(true);
 

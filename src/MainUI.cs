@@ -93,9 +93,9 @@ public class MainUI : MonoBehaviour {
 		// The score changes by the raw step before num is reused below to hold the new readout.
 		Game.game.fen += num;
 		int a = int.Parse(text.text);
-		// The target is computed from the current scroll value before any tween runs; with value
-		// 0.5 and num 2, t is 0.6 and the readout becomes 12.
-		float t = scr.value + num * 0.05f;
+		// The target is computed from the readout, not from a scroll value that an earlier tween
+		// may still be moving; with readout 10 and num 2, t is 0.6 and the readout becomes 12.
+		float t = (a + num) * 0.05f;
 		num += a;
 		// Leaving the 1..20 range fails the level: below 1 pins the gauge at 0, above 20 pins it
 		// at 1, and GoFail runs after the animation delay.
@@ -129,11 +129,10 @@ public class MainUI : MonoBehaviour {
             	Invoke("GoFail",2f);
 			}
 		} else{
-			// The readout only updates when the tween finishes, so a second ChangeSlider call
-			// within 0.22 s parses the old text value.
-			DOTween.To(()=>scr.value, x=>scr.value=x, t, 0.22f).OnComplete(()=>{
-				ChangeSliderTex(num);
-			});
+			// The readout updates at once, so a second ChangeSlider call within the 0.22 s tween
+			// parses the new value.
+			ChangeSliderTex(num);
+			DOTween.To(()=>scr.value, x=>scr.value=x, t, 0.22f);
 		} 
 	}
 

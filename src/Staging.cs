@@ -100,12 +100,12 @@ public class Staging : UnLock
                                 =>
                             {
                                 obj.SetActive(false);
-                                // UnLockWait removes the card from lockdict later, inside the
-                                // tween callback, so the loop here never changes the list it is
-                                // walking.
                                 UnLockWait(brand, lockdict);
 
                             });
+                            // The key is spent, so the card leaves lockdict now and no later
+                            // pass spends another key on it during the flight.
+                            lockdict[item.Key].RemoveAt(i--);
                         }
                         else
                         {
@@ -131,7 +131,7 @@ public class Staging : UnLock
         }
         foreach (KeyValuePair<string, List<GameObject>> item in lockdict)
         {
-            foreach (var item2 in item.Value)
+            foreach (var item2 in item.Value.ToList())
             {
                 GameObject obj, brand = item2;
                 string keyname = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
@@ -156,6 +156,7 @@ public class Staging : UnLock
                         UnLockWait(brand, lockdict);
 
                     });
+                    item.Value.Remove(brand);
                 }
             }
         }

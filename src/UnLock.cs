@@ -116,8 +116,8 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                     {
                         AudioManager.audioManager.Play(1);
                         #region 钥匙
-                        // The key is already spent at this point. The card is only removed from
-                        // lockdict when UnLockWait runs after the 0.5s flight.
+                        // The key is already spent at this point, so the card leaves lockdict now
+                        // and no later pass spends another key on it during the 0.5s flight.
                         if (IfLock_by(brand.name))
                         {
                             isSound = true;
@@ -137,6 +137,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                                 key.SetActive(false);
                                 UnLockWait(brand, lockdict);
                             });
+                            lockdict[bg.Key].RemoveAt(i--);
 
 
                         }
@@ -173,7 +174,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
         foreach (var item in lockdict)
         {
-            foreach (var t in item.Value)
+            foreach (var t in item.Value.ToList())
             {
                 string name = t.name;
                 // After the suffix is stripped, a name with no '_' has no prerequisite cards. Only
@@ -201,6 +202,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                             key.SetActive(false);
                             UnLockWait(t, lockdict);
                         });
+                        item.Value.Remove(t);
                     }
                 }
             }
@@ -268,6 +270,12 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                             if (brand.name.Contains('~'))
                             {
                                 brand.GetComponent<UnLock>().BegCoroutine(brand);
+                            }
+                            // A key spent here unlocks the card as UnLockWait does, by dropping
+                            // the lock suffix that CanUnLock_by reads.
+                            if (IfLock_by(brand.name))
+                            {
+                                brand.name = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
                             }
                             lockdict[bg.Key].RemoveAt(i--);
                         
@@ -375,6 +383,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                                 key.SetActive(false);
                                 UnLockWait(brand, lockdict);
                             });
+                            lockdict[bg.Key].RemoveAt(i--);
 
 
                         }
@@ -403,7 +412,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
         foreach (var item in lockdict)
         {
-            foreach (var t in item.Value)
+            foreach (var t in item.Value.ToList())
             {
                 string name = t.name;
                 if (!Regex.Replace(name, "-(l|u)(y|b)", "").Contains('_'))
@@ -428,6 +437,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                             key.SetActive(false);
                             UnLockWait(t, lockdict);
                         });
+                        item.Value.Remove(t);
                     }
                 }
             }

@@ -40,6 +40,14 @@ public class JobTests : SceneTest
         Host.Run(0.5f);
         Tap("s1_c1");
         Assert.Equal("11", Gauge);
+
+        // A second key, tapped while the first still flies, goes to the other locked card.
+        Scene.Send("gotoLevel", "2");
+        Scene.Tap("h1-uy");
+        Host.Run(0.3f);
+        Tap("w1-uy");
+        Assert.NotNull(Scene.Card("j1"));
+        Assert.NotNull(Scene.Card("e1"));
     }
 
     [Fact]
@@ -114,6 +122,22 @@ public class JobTests : SceneTest
         Assert.False(a1.activeSelf);
         Assert.Null(G.Stagingobj);
         Assert.Equal("13", Gauge);
+
+        // Staging c1_a1 spends the held key on s1_c1-lb, which a tap then collects.
+        Tap("k1-ub");
+        Scene.Drag("c1_a1", "staging");
+        Host.Run(0.6f);
+        GameObject s1 = Scene.Card("s1_c1");
+        Tap("s1_c1");
+        Assert.False(s1.activeSelf);
+
+        // A key tapped while a staged key still flies goes to the other locked card.
+        Scene.Send("gotoLevel", "2");
+        Scene.Drag("h1-uy", "staging");
+        Scene.Tap("h1-uy");
+        Host.Run(0.3f);
+        Tap("w1-uy");
+        Assert.NotNull(Scene.Card("e1"));
     }
 
     [Fact]
@@ -132,6 +156,15 @@ public class JobTests : SceneTest
         Assert.Equal(0, G.daoju[2]);
         Assert.Equal(0, PlayerPrefs.GetInt("del", -1));
         Assert.Equal("10", Gauge);
+
+        // A key deleted while another key flies goes to the other locked card.
+        Press("GameUI/Panel_Main/Delete/Btn_minadd");
+        Scene.Send("gotoLevel", "2");
+        Scene.Tap("h1-uy");
+        Host.Run(0.3f);
+        Scene.Drag("w1-uy", "delete");
+        Host.Run(0.6f);
+        Assert.NotNull(Scene.Card("e1"));
     }
 
     [Fact]

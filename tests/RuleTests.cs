@@ -43,6 +43,15 @@ public class RuleTests : SceneTest
             Assert.Equal(value, bar.value, 3);
             Assert.Equal(int.Parse(gauge), G.fen);
         }
+
+        // A second move within the first one's 0.22 s tween starts from the new readout.
+        card.AddOrDel("A3");
+        Host.Run(0.1f);
+        card.AddOrDel("D2");
+        Host.Run(0.3f);
+        Assert.False(G.isFail);
+        Assert.Equal("2", Gauge);
+        Assert.Equal(0.1f, bar.value, 3);
     }
 
     [Fact]
