@@ -28,8 +28,6 @@ public class Game : MonoBehaviour {
 	[NonSerialized]
 	public Dictionary<string, List<GameObject>> lockdict=new Dictionary<string, List<GameObject>>();
 	[NonSerialized]
-	public Dictionary<string, List<GameObject>> lockdict_by=new Dictionary<string, List<GameObject>>();
-	[NonSerialized]
 	public Dictionary<string, List<string>> unlockname=new Dictionary<string, List<string>>();
 	[NonSerialized]
 	public List<GameObject> turntimeobj=new List<GameObject>();

@@ -109,7 +109,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                     // Build the card's requirement list from its name: drop the "-ly"/"-ub"-style
                     // key suffix, cut at '~', then drop the first '_' segment. For example
                     // "c3_a_b-ly~zd" becomes "c3_a_b", which gives ["a","b"].
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0]; ;
+                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
                     string[] arrayName = UnLockName(card);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
                     if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
@@ -255,7 +255,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                 for (int i = 0; i < lockdict[bg.Key].Count; i++)
                 {
                     GameObject brand = lockdict[bg.Key][i];
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0]; ;
+                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
                     string[] arrayName = UnLockName(card);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
                     if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
@@ -356,7 +356,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                 for (int i = 0; i < lockdict[bg.Key].Count; i++)
                 {
                     GameObject brand = lockdict[bg.Key][i];
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0]; ;
+                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
                     string[] arrayName = UnLockName(card);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
                     if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
@@ -584,7 +584,6 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         {
             return true;
         }
-        Dictionary<string, List<GameObject>> lockdict_by = Game.game.lockdict_by;
         if (Ify(name))
         {
             if (Game.game.bykey[1] >= 1)
@@ -610,7 +609,6 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         {
             return true;
         }
-        Dictionary<string, List<GameObject>> lockdict_by = Game.game.lockdict_by;
         if (Ify(name))
         {
             if (Game.game.bykey[1] >= 1)
@@ -875,7 +873,6 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
     public void AddOrDel(string number) 
     {
-        var scr = MainUI.m_ui.slider;
         // The first character of number chooses the effect. "A12" adds 12 and "D5" subtracts 5.
         // For 'A' and 'D', number must contain digits, or int.Parse throws.
         if (number[0] == 'A')
