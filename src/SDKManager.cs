@@ -21,7 +21,7 @@ public class SDKManager : MonoBehaviour
                 instance = FindObjectOfType<SDKManager>(true);
                 if (instance != null)
                 {
-                    Debug.LogWarning(string.Format("[{0}] FindObjectOfType {1}", Time.time, typeof(SDKManager)), instance as Object);
+                    Debug.LogWarning(string.Format("[{0}] FindObjectOfType {1}", Time.time, typeof(SDKManager)), instance);
                 }
                 else
                 {

@@ -165,7 +165,7 @@ public class Staging : UnLock
         if (!ifunlock && IfUnlock_by(name))
         {
             GameObject obj2 = Game.game.bykeyobj[0];
-            Vector3 endpos = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+            Vector3 endpos = MainUI.m_ui.bykeypos[0].transform.position;
             if (Ifb(name))
             {
                 obj2 = Game.game.bykeyobj[0];
@@ -177,12 +177,12 @@ public class Staging : UnLock
             }
             if (MainUI.m_ui.bykeypos_queue.Count == 0)
             {
-                endpos = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+                endpos = MainUI.m_ui.bykeypos[0].transform.position;
                 MainUI.m_ui.bykeypos_queue.Enqueue(1);
             }
             else
             {
-                endpos = (MainUI.m_ui.bykeypos[1].transform as RectTransform).position;
+                endpos = MainUI.m_ui.bykeypos[1].transform.position;
                 MainUI.m_ui.bykeypos_queue.Enqueue(1);
             }
 
@@ -206,8 +206,7 @@ public class Staging : UnLock
             return;
         }
 
-        UnLock tmp = Game.game.turntimeobj[0].GetComponent<UnLock>();
-        tmp.isDes = false;
+        Game.game.turntimeobj[0].GetComponent<UnLock>().isDes = false;
         Game.game.turntimeobj.RemoveAt(0);
     }
     public void UnLockWait(GameObject brand, Dictionary<string, List<GameObject>> lockdict)

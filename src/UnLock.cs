@@ -76,8 +76,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
     {
         if (IfUnlock_by(name))
         {
-            RectTransform pos = MainUI.m_ui.Delete.transform as RectTransform;
-            Vector3 pos1 = Camera.main.WorldToScreenPoint(pos.transform.position);
+            Vector3 pos1 = Camera.main.WorldToScreenPoint(MainUI.m_ui.Delete.transform.position);
             Vector3 pos2 = Camera.main.ScreenToWorldPoint(new Vector3(pos1.x, pos1.y, Camera.main.WorldToScreenPoint(transform.position).z));
 
             // The key matching this card's 'b'/other mark is snapped onto the Delete button and
@@ -215,7 +214,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             if (IfUnlock_by(name))
             {
                 GameObject key = Game.game.bykeyobj[0];
-                Vector3 pos1 = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+                Vector3 pos1 = MainUI.m_ui.bykeypos[0].transform.position;
                 if (Ifb(this.name))
                 {
                     key = Game.game.bykeyobj[0];
@@ -228,12 +227,12 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                 // enqueues one entry, and UnLockWait dequeues one.
                 if (MainUI.m_ui.bykeypos_queue.Count == 0)
                 {
-                    pos1 = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+                    pos1 = MainUI.m_ui.bykeypos[0].transform.position;
                     MainUI.m_ui.bykeypos_queue.Enqueue(1);
                 }
                 else 
                 {
-                    pos1 = (MainUI.m_ui.bykeypos[1].transform as RectTransform).position;
+                    pos1 = MainUI.m_ui.bykeypos[1].transform.position;
                     MainUI.m_ui.bykeypos_queue.Enqueue(1);
                 }
                 key.SetActive(true);
@@ -288,8 +287,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         }
         if (IfUnlock_by(name))
         {
-            RectTransform pos = MainUI.m_ui.Staging.transform as RectTransform;
-            Vector3 pos1 = Camera.main.WorldToScreenPoint(pos.transform.position);
+            Vector3 pos1 = Camera.main.WorldToScreenPoint(MainUI.m_ui.Staging.transform.position);
             Vector3 pos2 = Camera.main.ScreenToWorldPoint(new Vector3(pos1.x, pos1.y, Camera.main.WorldToScreenPoint(transform.position).z));
             if (Ifb(name))
             {
@@ -447,7 +445,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             if (IfUnlock_by(name))
             {
                 GameObject key = Game.game.bykeyobj[0];
-                Vector3 pos1 = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+                Vector3 pos1 = MainUI.m_ui.bykeypos[0].transform.position;
                 if (Ifb(this.name))
                 {
                     key = Game.game.bykeyobj[0];
@@ -459,12 +457,12 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                 }
                 if (MainUI.m_ui.bykeypos_queue.Count == 0)
                 {
-                    pos1 = (MainUI.m_ui.bykeypos[0].transform as RectTransform).position;
+                    pos1 = MainUI.m_ui.bykeypos[0].transform.position;
                     MainUI.m_ui.bykeypos_queue.Enqueue(1);
                 }
                 else
                 {
-                    pos1 = (MainUI.m_ui.bykeypos[1].transform as RectTransform).position;
+                    pos1 = MainUI.m_ui.bykeypos[1].transform.position;
                     MainUI.m_ui.bykeypos_queue.Enqueue(1);
                 }
                 key.SetActive(true);
@@ -675,8 +673,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                         {
                             foreach (var t in item.Value)
                             {
-                                GameObject gameobj = t;
-                                if (name == gameobj.name)
+                                if (name == t.name)
                                 {
                                     isDes = true;
                                     // The score bar and key count change as soon as the tap lands,
@@ -685,7 +682,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                                     AddKey(name);
                                     transform.DOMove(characterPos, 0.22f).OnComplete(() =>
                                     {
-                                        gameobj.SetActive(false);
+                                        t.SetActive(false);
                                         Array.ForEach(renderers, r => r.sortingOrder = 0);
                                         AudioManager.audioManager.Play(4);
                                         Game.game.PlayEfee(0);
@@ -799,7 +796,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         // axis. Only one card can be staged at a time.
         if (Mathf.Abs(startPos.x - pos.anchoredPosition.x) <= sizeDelta.x / 2 && Mathf.Abs(startPos.y - pos.anchoredPosition.y) <= sizeDelta.y / 2 && Game.game.Stagingobj == null)
         {
-            Vector3 pos1 = Camera.main.WorldToScreenPoint(pos.transform.position);
+            Vector3 pos1 = Camera.main.WorldToScreenPoint(pos.position);
             Vector3 pos2 = Camera.main.ScreenToWorldPoint(new Vector3(pos1.x, pos1.y, Camera.main.WorldToScreenPoint(transform.position).z));
             transform.position = pos2;
             isDrag = false;
