@@ -18,7 +18,7 @@ public class Game : MonoBehaviour {
 	[NonSerialized]
 	public bool isFail;
 	[NonSerialized]
-	public bool isWIn;
+	public bool isWin;
 	[NonSerialized]
 	public int[] daoju=new int[3];
 	[NonSerialized]
@@ -67,7 +67,7 @@ public class Game : MonoBehaviour {
 		MainUI.m_ui.bykeypos_queue.Clear();
 		fen=10;
 		isFail=false;
-		isWIn=false;
+		isWin=false;
 		foreach (GameObject key in bykeyobj) {
 			key.SetActive(false);
 		}

@@ -439,7 +439,7 @@ public class MainUI : MonoBehaviour {
 		hongji-=Time.deltaTime*2.5f;
 		hongji=Mathf.Clamp(hongji,0,10);
 		hongSc.size-=Time.deltaTime*0.25f;
-		if(!Game.game.isFail&&!Game.game.isWIn){
+		if(!Game.game.isFail&&!Game.game.isWin){
 			handtime+=Time.deltaTime;
 			// The hint timer is clamped at 5 s. When it reaches 5 it always resets; the hint hand
 			// is shown only when no Canvas panel is active.
@@ -531,8 +531,8 @@ public class MainUI : MonoBehaviour {
 	}
 
 	void OnUIWin() {
-		// isWIn is set at once to stop the idle hint; the win panel opens 0.5 s later.
-		Game.game.isWIn=true;
+		// isWin is set at once to stop the idle hint; the win panel opens 0.5 s later.
+		Game.game.isWin=true;
 		Invoke("DelayWin",0.5f);
 	}
 	private void DelayWin(){
@@ -562,7 +562,7 @@ public class MainUI : MonoBehaviour {
 	void OnUIJie() {
 		back.SetActive(true);
 
-		Game.game.isWIn=false;
+		Game.game.isWin=false;
 		Animator st=Panel[4].transform.Find("star").GetComponent<Animator>();
 		st.Play("holdstars",0);
 		Panel[0].SetActive(false);
