@@ -73,20 +73,20 @@ public class Staging : UnLock
             {
                 for (int i = 0; i < lockdict[item.Key].Count; i++)
                 {
-                    GameObject obj, brand = lockdict[item.Key][i];
+                    GameObject obj, card = lockdict[item.Key][i];
                     // Strips a suffix like "-ly" or "-ub" to get the base name that UnLockName
                     // parses.
-                    string keyname = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
+                    string keyname = Regex.Replace(card.name, "-(l|u)(y|b)", "");
                     string[] unlockarr = UnLockName(keyname);
-                    if (ComparName(item.Value, unlockarr) && UnLock_by(brand.name))
+                    if (ComparName(item.Value, unlockarr) && UnLock_by(card.name))
                     {
                         AudioManager.audioManager.Play(1);
-                        if (IfLock_by(brand.name))
+                        if (IfLock_by(card.name))
                         {
                             ifunlock = true;
                             // Key object index 0 is used when Ifb is true, otherwise index 1.
                             obj = Game.game.bykeyobj[0];
-                            if (Ifb(brand.name))
+                            if (Ifb(card.name))
                             {
                                 obj = Game.game.bykeyobj[0];
                             }
@@ -96,11 +96,11 @@ public class Staging : UnLock
 
                             }
                             obj.SetActive(true);
-                            obj.transform.DOMove(brand.transform.position, 0.5f).OnComplete(()
+                            obj.transform.DOMove(card.transform.position, 0.5f).OnComplete(()
                                 =>
                             {
                                 obj.SetActive(false);
-                                UnLockWait(brand, lockdict);
+                                UnLockWait(card, lockdict);
 
                             });
                             // The key is spent, so the card leaves lockdict now and no later
@@ -109,8 +109,8 @@ public class Staging : UnLock
                         }
                         else
                         {
-                            Animator anim = brand.transform.GetChild(0).GetComponent<Animator>();
-                            Game.game.turntimeobj.Add(brand);
+                            Animator anim = card.transform.GetChild(0).GetComponent<Animator>();
+                            Game.game.turntimeobj.Add(card);
                             // The card is flipped immediately; SureClik clears its isDes flag half
                             // a second later, taking turntimeobj entries in FIFO order.
                             Invoke("SureClik", 0.5f);
@@ -119,7 +119,7 @@ public class Staging : UnLock
                     }
                     else
                     {
-                        if (Regex.IsMatch(brand.name, "(X|M|N)"))
+                        if (Regex.IsMatch(card.name, "(X|M|N)"))
                         {
                             // The index is stepped back after RemoveAt so the next element, which
                             // has shifted into this slot, is not skipped.
@@ -131,15 +131,15 @@ public class Staging : UnLock
         }
         foreach (KeyValuePair<string, List<GameObject>> item in lockdict)
         {
-            foreach (var item2 in item.Value.ToList())
+            foreach (var card in item.Value.ToList())
             {
-                GameObject obj, brand = item2;
-                string keyname = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
-                if (keyname.Contains('_') == false && UnLock_by(brand.name))
+                GameObject obj;
+                string keyname = Regex.Replace(card.name, "-(l|u)(y|b)", "");
+                if (keyname.Contains('_') == false && UnLock_by(card.name))
                 {
                     ifunlock = true;
                     obj = Game.game.bykeyobj[0];
-                    if (Ifb(brand.name))
+                    if (Ifb(card.name))
                     {
                         obj = Game.game.bykeyobj[0];
                     }
@@ -149,14 +149,14 @@ public class Staging : UnLock
 
                     }
                     obj.SetActive(true);
-                    obj.transform.DOMove(brand.transform.position, 0.5f).OnComplete(()
+                    obj.transform.DOMove(card.transform.position, 0.5f).OnComplete(()
                         =>
                     {
                         obj.SetActive(false);
-                        UnLockWait(brand, lockdict);
+                        UnLockWait(card, lockdict);
 
                     });
-                    item.Value.Remove(brand);
+                    item.Value.Remove(card);
                 }
             }
         }
@@ -209,18 +209,18 @@ public class Staging : UnLock
         Game.game.turntimeobj[0].GetComponent<UnLock>().isDes = false;
         Game.game.turntimeobj.RemoveAt(0);
     }
-    public void UnLockWait(GameObject brand, Dictionary<string, List<GameObject>> lockdict)
+    public void UnLockWait(GameObject card, Dictionary<string, List<GameObject>> lockdict)
     {
         // Dropping the lock suffix from the name is what marks the card as unlocked to the
         // name-based checks.
-        brand.name = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
-        brand.transform.GetChild(0).GetComponent<Animator>().CrossFade("cards", 0.1f, 0, 0f, 0.1f);
-        Game.game.turntimeobj.Add(brand);
+        card.name = Regex.Replace(card.name, "-(l|u)(y|b)", "");
+        card.transform.GetChild(0).GetComponent<Animator>().CrossFade("cards", 0.1f, 0, 0f, 0.1f);
+        Game.game.turntimeobj.Add(card);
         Invoke("SureClik", 0.5f);
 
         foreach (KeyValuePair<string, List<GameObject>> item in lockdict)
         {
-            item.Value.Remove(brand);
+            item.Value.Remove(card);
         }
         // Each finished unlock frees one waiting key slot that was queued in BegUnlock.
         if (MainUI.m_ui.bykeypos_queue.Count >= 1)

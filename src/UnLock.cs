@@ -104,24 +104,24 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             {
                 for (int i = 0; i < lockdict[bg.Key].Count; i++)
                 {
-                    GameObject brand = lockdict[bg.Key][i];
+                    GameObject card = lockdict[bg.Key][i];
                     // Build the card's requirement list from its name: drop the "-ly"/"-ub"-style
                     // key suffix, cut at '~', then drop the first '_' segment. For example
                     // "c3_a_b-ly~zd" becomes "c3_a_b", which gives ["a","b"].
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
-                    string[] arrayName = UnLockName(card);
+                    string cardName = Regex.Replace(card.name, "-(l|u)(y|b)", "").Split('~')[0];
+                    string[] arrayName = UnLockName(cardName);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
-                    if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
+                    if (ComparName(bg.Value, arrayName) && UnLock_by(card.name))
                     {
                         AudioManager.audioManager.Play(1);
                         #region 钥匙
                         // The key is already spent at this point, so the card leaves lockdict now
                         // and no later pass spends another key on it during the 0.5s flight.
-                        if (IfLock_by(brand.name))
+                        if (IfLock_by(card.name))
                         {
                             isSound = true;
                             GameObject key = Game.game.bykeyobj[0];
-                            if (Ifb(brand.name))
+                            if (Ifb(card.name))
                             {
                                 key = Game.game.bykeyobj[0];
                             }
@@ -131,10 +131,10 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
                             }
                             key.SetActive(true);
-                            key.transform.DOMove(brand.transform.position, 0.5f).OnComplete(() =>
+                            key.transform.DOMove(card.transform.position, 0.5f).OnComplete(() =>
                             {
                                 key.SetActive(false);
-                                UnLockWait(brand, lockdict);
+                                UnLockWait(card, lockdict);
                             });
                             lockdict[bg.Key].RemoveAt(i--);
 
@@ -142,16 +142,16 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                         }
                         else
                         {
-                            Animator animator = brand.transform.GetChild(0).GetComponent<Animator>();
+                            Animator animator = card.transform.GetChild(0).GetComponent<Animator>();
                             // Each Add here is paired with one Invoke of SureClik 0.5s later.
                             // SureClik clears isDes on the oldest entry, so order is first in,
                             // first out.
-                            Game.game.turntimeobj.Add(brand);
+                            Game.game.turntimeobj.Add(card);
                             Invoke("SureClik", 0.5f);
                             animator.CrossFade("cards", 0.1f, 0, 0, 0.1f);
-                            if (brand.name.Contains('~'))
+                            if (card.name.Contains('~'))
                             {
-                                brand.GetComponent<UnLock>().BegCoroutine(brand);
+                                card.GetComponent<UnLock>().BegCoroutine(card);
                             }
                             // RemoveAt(i--) steps the index back, so the element that shifts into
                             // slot i is not skipped.
@@ -159,7 +159,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                         }
                         #endregion
                     }
-                    else if (Regex.IsMatch(brand.name, "(X|M|N)"))
+                    else if (Regex.IsMatch(card.name, "(X|M|N)"))
                     {
                         // Once a card whose name holds X, M or N has been reached without meeting
                         // its condition, it is dropped from the lock list. After that it is never
@@ -253,28 +253,28 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             {
                 for (int i = 0; i < lockdict[bg.Key].Count; i++)
                 {
-                    GameObject brand = lockdict[bg.Key][i];
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
-                    string[] arrayName = UnLockName(card);
+                    GameObject card = lockdict[bg.Key][i];
+                    string cardName = Regex.Replace(card.name, "-(l|u)(y|b)", "").Split('~')[0];
+                    string[] arrayName = UnLockName(cardName);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
-                    if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
+                    if (ComparName(bg.Value, arrayName) && UnLock_by(card.name))
                     {
                         AudioManager.audioManager.Play(1);
                         #region 钥匙
                         
-                            Animator animator = brand.transform.GetChild(0).GetComponent<Animator>();
-                            Game.game.turntimeobj.Add(brand);
+                            Animator animator = card.transform.GetChild(0).GetComponent<Animator>();
+                            Game.game.turntimeobj.Add(card);
                             Invoke("SureClik", 0.5f);
                             animator.CrossFade("cards", 0.1f, 0, 0, 0.1f);
-                            if (brand.name.Contains('~'))
+                            if (card.name.Contains('~'))
                             {
-                                brand.GetComponent<UnLock>().BegCoroutine(brand);
+                                card.GetComponent<UnLock>().BegCoroutine(card);
                             }
                             // A key spent here unlocks the card as UnLockWait does, by dropping
                             // the lock suffix that CanUnLock_by reads.
-                            if (IfLock_by(brand.name))
+                            if (IfLock_by(card.name))
                             {
-                                brand.name = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
+                                card.name = Regex.Replace(card.name, "-(l|u)(y|b)", "");
                             }
                             lockdict[bg.Key].RemoveAt(i--);
                         
@@ -306,11 +306,11 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         }
     }
 
-    public void BegCoroutine(GameObject brand)
+    public void BegCoroutine(GameObject card)
     {
-        StartCoroutine(EfeeHand(brand));
+        StartCoroutine(EfeeHand(card));
     }
-    public IEnumerator EfeeHand(GameObject brand)
+    public IEnumerator EfeeHand(GameObject card)
     {
         // The first wait lets the flip animation started by the caller play before the reward
         // appears.
@@ -318,19 +318,19 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         // The tag after '~' chooses the reward. "~zd" adds daoju[1] and points at the max button.
         // "~zx" adds daoju[0] and points at the min button. "~zc" only shows the staging hint. Any
         // other tag adds one of daoju[2] with the delete hint.
-        if (brand.name.Contains("~zd"))
+        if (card.name.Contains("~zd"))
         {
             Game.game.daoju[1]++;
             MainUI.m_ui.RefreshDaoju();
             Hand2(MainUI.m_ui.hand2, true);
         }
-        else if (brand.name.Contains("~zx"))
+        else if (card.name.Contains("~zx"))
         {
             Game.game.daoju[0]++;
             MainUI.m_ui.RefreshDaoju();
             Hand2(MainUI.m_ui.hand2, false);
         }
-        else if (brand.name.Contains("~zc"))
+        else if (card.name.Contains("~zc"))
         {
             Hand1(MainUI.m_ui.hand1, true);
         }
@@ -353,19 +353,19 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             {
                 for (int i = 0; i < lockdict[bg.Key].Count; i++)
                 {
-                    GameObject brand = lockdict[bg.Key][i];
-                    string card = Regex.Replace(brand.name, "-(l|u)(y|b)", "").Split('~')[0];
-                    string[] arrayName = UnLockName(card);
+                    GameObject card = lockdict[bg.Key][i];
+                    string cardName = Regex.Replace(card.name, "-(l|u)(y|b)", "").Split('~')[0];
+                    string[] arrayName = UnLockName(cardName);
                     //除了判断是否满足锁条件，还要判断是否解锁完     
-                    if (ComparName(bg.Value, arrayName) && UnLock_by(brand.name))
+                    if (ComparName(bg.Value, arrayName) && UnLock_by(card.name))
                     {
                         AudioManager.audioManager.Play(1);
                         #region 钥匙
-                        if (IfLock_by(brand.name))
+                        if (IfLock_by(card.name))
                         {
                             isSound = true;
                             GameObject key = Game.game.bykeyobj[0];
-                            if (Ifb(brand.name))
+                            if (Ifb(card.name))
                             {
                                 key = Game.game.bykeyobj[0];
                             }
@@ -376,10 +376,10 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
                             }
                             key.SetActive(true);
-                            key.transform.DOMove(brand.transform.position, 0.5f).OnComplete(() =>
+                            key.transform.DOMove(card.transform.position, 0.5f).OnComplete(() =>
                             {
                                 key.SetActive(false);
-                                UnLockWait(brand, lockdict);
+                                UnLockWait(card, lockdict);
                             });
                             lockdict[bg.Key].RemoveAt(i--);
 
@@ -387,19 +387,19 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                         }
                         else
                         {
-                            Animator animator = brand.transform.GetChild(0).GetComponent<Animator>();
-                            Game.game.turntimeobj.Add(brand);
+                            Animator animator = card.transform.GetChild(0).GetComponent<Animator>();
+                            Game.game.turntimeobj.Add(card);
                             Invoke("SureClik", 0.5f);
                             animator.CrossFade("cards", 0.1f, 0, 0, 0.1f);
-                            if (brand.name.Contains('~'))
+                            if (card.name.Contains('~'))
                             {
-                                brand.GetComponent<UnLock>().BegCoroutine(brand);
+                                card.GetComponent<UnLock>().BegCoroutine(card);
                             }
                             lockdict[bg.Key].RemoveAt(i--);
                         }
                         #endregion
                     }
-                    else if (Regex.IsMatch(brand.name, "(X|M|N)"))
+                    else if (Regex.IsMatch(card.name, "(X|M|N)"))
                     {
                         lockdict[bg.Key].RemoveAt(i--);
                     }
@@ -486,18 +486,18 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
         Game.game.turntimeobj.RemoveAt(0);
     }
   
-    public void UnLockWait(GameObject brand, Dictionary<string, List<GameObject>> lockdict)
+    public void UnLockWait(GameObject card, Dictionary<string, List<GameObject>> lockdict)
     {
         // Stripping the key suffix makes later IfLock_by checks on this card see no lock marks
         // from it.
-        brand.name = Regex.Replace(brand.name, "-(l|u)(y|b)", "");
-        brand.transform.GetChild(0).GetComponent<Animator>().CrossFade("cards", 0.1f, 0, 0, 0.1f);
-        Game.game.turntimeobj.Add(brand);
+        card.name = Regex.Replace(card.name, "-(l|u)(y|b)", "");
+        card.transform.GetChild(0).GetComponent<Animator>().CrossFade("cards", 0.1f, 0, 0, 0.1f);
+        Game.game.turntimeobj.Add(card);
         Invoke("SureClik", 0.5f);
         // The card is removed from every list, not only the one it was found in.
         foreach (var item in lockdict)
         {
-            item.Value.Remove(brand);
+            item.Value.Remove(card);
         }
         //by是钥匙处理
         if (MainUI.m_ui.bykeypos_queue.Count >= 1)
