@@ -661,13 +661,13 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             {
                 if (CanUnLock_by(name) && !Game.game.isFail)
                 {
-                    Dictionary<string, List<GameObject>> by = Game.game.gamedict;
+                    Dictionary<string, List<GameObject>> gamedict = Game.game.gamedict;
                     Dictionary<string, List<GameObject>> lockdict = Game.game.lockdict;
 
                     Dictionary<string, List<string>> unlockname = Game.game.unlockname;
 
                     string pname = transform.parent.name;
-                    foreach (var item in by)
+                    foreach (var item in gamedict)
                     {
                         if (item.Key == pname)
                         {
@@ -835,11 +835,11 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
             PlayerPrefs.SetInt("del", Game.game.daoju[2] < 0 ? 0 : Game.game.daoju[2]);
             MainUI.m_ui.RefreshDaoju();
 
-            Dictionary<string, List<GameObject>> by = Game.game.gamedict;
+            Dictionary<string, List<GameObject>> gamedict = Game.game.gamedict;
             Dictionary<string, List<GameObject>> lockdict = Game.game.lockdict;
             Dictionary<string, List<string>> unlockname = Game.game.unlockname;
             string pname = transform.parent.name;
-            foreach (var item in by)
+            foreach (var item in gamedict)
             {
                 if (item.Key == pname)
                 {
