@@ -92,11 +92,11 @@ public class MainUI : MonoBehaviour {
 		Scrollbar scr = slider.GetComponent<Scrollbar>();
 		// The score changes by the raw step before num is reused below to hold the new readout.
 		Game.game.fen += num;
-		int a = int.Parse(text.text);
+		int readout = int.Parse(text.text);
 		// The target is computed from the readout, not from a scroll value that an earlier tween
 		// may still be moving; with readout 10 and num 2, t is 0.6 and the readout becomes 12.
-		float t = (a + num) * 0.05f;
-		num += a;
+		float t = (readout + num) * 0.05f;
+		num += readout;
 		// Leaving the 1..20 range fails the level: below 1 pins the gauge at 0, above 20 pins it
 		// at 1, and GoFail runs after the animation delay.
 		if(num < 1||num>20) {
@@ -403,8 +403,8 @@ public class MainUI : MonoBehaviour {
 			RefreshDaoju();
 		});
 
-        GameObject han1 = Panel[0].transform.Find("1star").gameObject;
-		StrongAddEventTrigger(han1.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
+        GameObject star1 = Panel[0].transform.Find("1star").gameObject;
+		StrongAddEventTrigger(star1.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
 		{
 			m_ui.hand.SetActive(false);
             m_ui.handtime=0f;
@@ -412,8 +412,8 @@ public class MainUI : MonoBehaviour {
 			OnUIJie();
 		});
 
-		GameObject han2 = Panel[0].transform.Find("2star").gameObject;
-		StrongAddEventTrigger(han2.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
+		GameObject star2 = Panel[0].transform.Find("2star").gameObject;
+		StrongAddEventTrigger(star2.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
 		{
 			m_ui.hand.SetActive(false);
             m_ui.handtime=0f;
@@ -421,8 +421,8 @@ public class MainUI : MonoBehaviour {
 			OnUIJie();
 		});
 
-		GameObject han3 = Panel[0].transform.Find("3star").gameObject;
-		StrongAddEventTrigger(han3.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
+		GameObject star3 = Panel[0].transform.Find("3star").gameObject;
+		StrongAddEventTrigger(star3.transform.GetChild(1),EventTriggerType.PointerDown,(BaseEventData b)=>
 		{
 			m_ui.hand.SetActive(false);
             m_ui.handtime=0f;
@@ -540,13 +540,13 @@ public class MainUI : MonoBehaviour {
 		Panel[0].SetActive(true);
 		// The star bands here must stay the same as those in ShowStar and OnUIJie, or the reported
 		// rating will not match what the screen shows.
-		int tem = Convert.ToInt32(text.text);
-		if(tem<=4||tem>=17){
+		int gauge = Convert.ToInt32(text.text);
+		if(gauge<=4||gauge>=17){
 
 			SDKManager.instance.levelWon(1);
 			Panel[0].transform.Find("1star").gameObject.SetActive(true);
 
-		}else if(tem<=8||tem>=13){
+		}else if(gauge<=8||gauge>=13){
 			
 
 			SDKManager.instance.levelWon(2);
@@ -567,21 +567,21 @@ public class MainUI : MonoBehaviour {
 		st.Play("holdstars",0);
 		Panel[0].SetActive(false);
 		Panel[4].SetActive(true);
-		int tem = Convert.ToInt32(text.text);
+		int gauge = Convert.ToInt32(text.text);
 		Panel[4].transform.Find("Text_level").GetComponent<Text>().text=(LevelManager.instance.Level + 1).ToString();
 		Image charecter=Panel[4].transform.Find("charecter").GetComponent<Image>();
-		if(tem<=4||tem>=17){
+		if(gauge<=4||gauge>=17){
 			st.Play("1stars",0);
-			if(tem<=4){
+			if(gauge<=4){
 				charecter.sprite=Game.game.sprites[0];
 				charecter.SetNativeSize();
 			}else{
 				charecter.sprite=Game.game.sprites[4];
 				charecter.SetNativeSize();
 			}
-		}else if(tem<=8||tem>=13){
+		}else if(gauge<=8||gauge>=13){
 			st.Play("2stars",0);
-			if(tem<=8){
+			if(gauge<=8){
 				charecter.sprite=Game.game.sprites[1];
 				charecter.SetNativeSize();
 			}else{
@@ -700,10 +700,10 @@ public class MainUI : MonoBehaviour {
 	void InitializedUI() {
 		RefreshDaoju();
 		textLevel.text = (LevelManager.instance.Level+1).ToString();
-		int tem = Convert.ToInt32(text.text);
+		int gauge = Convert.ToInt32(text.text);
 		// The first two conditions already cover the last two, so this keeps the one-star and
 		// two-star bands together and shows duibai[1] only for 9..12.
-		if(tem<=8||tem>=13||tem<=4||tem>=17) {
+		if(gauge<=8||gauge>=13||gauge<=4||gauge>=17) {
 			duibai[0].SetActive(true);
 			duibai[1].SetActive(false);
 		} else{
