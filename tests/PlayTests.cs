@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job, driven as the player and the Android side would.</summary>
-public class JobTests : SceneTest
+/// <summary>What the player and the Android side do, one short test each.</summary>
+public class PlayTests : SceneTest
 {
     [Fact]
     public void StartLaysOutLevelOne()
