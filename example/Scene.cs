@@ -26,7 +26,7 @@ public static class Scene
         Game g = game.AddComponent<Game>();
         g.sprites = Blank<Sprite>("face0", "face1", "face2", "face3", "face4");
         g.bykeyobj = new[] { Add(game.transform, "key_b"), Add(game.transform, "key_y") };
-        g.efee = new[] { Add(game.transform, "efee_collect"), Add(game.transform, "efee_lose_1"), Add(game.transform, "efee_lose_20") };
+        g.effects = new[] { Add(game.transform, "effect_collect"), Add(game.transform, "effect_lose_1"), Add(game.transform, "effect_lose_20") };
         g.levels = new[]
         {
             Level(game.transform, "level1", "g1/a1:A3", "g1/d1:D2", "g1/c1_a1:A1", "g1/k1-ub:D1", "g1/s1_c1-lb:D2", "g1/t1_a1~zd:A1",

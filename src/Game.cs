@@ -11,7 +11,7 @@ public class Game : MonoBehaviour {
 	public static Game game;
 	public Sprite[] sprites=new Sprite[5];
 	public GameObject[] bykeyobj=new GameObject[2];
-	public GameObject[] efee=new GameObject[3];
+	public GameObject[] effects=new GameObject[3];
 	public GameObject[] levels;
 	[NonSerialized]
 	public int fen=10;
@@ -113,8 +113,8 @@ public class Game : MonoBehaviour {
 		}
 	}
 
-	public void PlayEfee(int i) {
-		efee[i].SetActive(false);
-		efee[i].SetActive(true);
+	public void PlayEffect(int i) {
+		effects[i].SetActive(false);
+		effects[i].SetActive(true);
 	}
 }

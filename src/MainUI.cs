@@ -108,7 +108,7 @@ public class MainUI : MonoBehaviour {
 				});
 				Panel[1].transform.Find("Window/Tip/Tip0").gameObject.SetActive(false);
 				Panel[1].transform.Find("Window/Tip/Tip1").gameObject.SetActive(true);
-				Game.game.PlayEfee(1);
+				Game.game.PlayEffect(1);
 
 				character.GetComponent<Animator>().Play("lose_1");
                 // isFail is set at once, so the idle hint in Update stops before the fail panel
@@ -122,7 +122,7 @@ public class MainUI : MonoBehaviour {
 				});
 				Panel[1].transform.Find("Window/Tip/Tip0").gameObject.SetActive(true);
 				Panel[1].transform.Find("Window/Tip/Tip1").gameObject.SetActive(false);
-				Game.game.PlayEfee(2);
+				Game.game.PlayEffect(2);
 				character.GetComponent<Animator>().Play("lose_20");
                 Game.game.isFail = true;
 				

@@ -39,7 +39,7 @@ public class Staging : UnLock
                             AudioManager.audioManager.Play(4);
                             item2.SetActive(false);
                             Array.ForEach(renderers, t => t.sortingOrder = 0);
-                            Game.game.PlayEfee(0);
+                            Game.game.PlayEffect(0);
                             BegUnlock(lockdict, unlockname);
                             if (Game.game.IfWin())
                             {

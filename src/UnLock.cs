@@ -308,9 +308,9 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
 
     public void BegCoroutine(GameObject card)
     {
-        StartCoroutine(EfeeHand(card));
+        StartCoroutine(EffectHand(card));
     }
-    public IEnumerator EfeeHand(GameObject card)
+    public IEnumerator EffectHand(GameObject card)
     {
         // The first wait lets the flip animation started by the caller play before the reward
         // appears.
@@ -685,7 +685,7 @@ public class UnLock : MonoBehaviour,IDragHandler,IBeginDragHandler,IEndDragHandl
                                         t.SetActive(false);
                                         Array.ForEach(renderers, r => r.sortingOrder = 0);
                                         AudioManager.audioManager.Play(4);
-                                        Game.game.PlayEfee(0);
+                                        Game.game.PlayEffect(0);
                                         if (Game.game.IfWin())
                                         {
                                             LevelManager.instance.Win();
